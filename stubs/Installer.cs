@@ -1,5 +1,5 @@
-// Stand-in for the real setup program that the launcher embeds as installer.exe: it installs a
-// copy of its own exe as the app.
+// Stand-in for the real setup program that the launcher embeds as installer.exe, and for the app
+// it installs: the setup installs a copy of its own exe as the app.
 using System;
 using System.IO;
 using System.Reflection;
@@ -11,6 +11,11 @@ internal static class Installer
     private static int Main(string[] args)
     {
         string self = Assembly.GetExecutingAssembly().Location;
+        if (self.EndsWith(AppRelativePath.Substring(AppRelativePath.LastIndexOf('\\') + 1)))
+        {
+            Console.WriteLine("App started in " + Environment.CurrentDirectory);
+            return 0;
+        }
         Console.WriteLine("Setup stand-in run with: " + string.Join(" ", args));
         string target = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ProgramFiles), AppRelativePath);
         try

@@ -10,13 +10,16 @@ dir=$(mktemp -d) tmp=$(mktemp -d) bad=$(mktemp -d)
 
 run "$dir" /S /D=x
 check "fresh install exits 0" '[ $code = 0 ]'
-check "setup gets the arguments" '[[ $out == *"with: /S /D=x"* ]]'
+check "setup gets the arguments, then the app starts" '[[ $out == *"with: /S /D=x"*"App started in $dir"* ]]'
 check "app is at the path the launcher checks" '[ -f "$dir/Next Shadow VPN\\Next Shadow VPN.exe" ]'
 check "temp copy is deleted" '[ -z "$(ls -A "$tmp")" ]'
 
+run "$dir" /S
+check "repair runs the setup but not the app" '[[ $out == *"with: /S"* && $out != *"App started"* ]]'
+
 touch "$bad/Next Shadow VPN"
 run "$bad" /S
-check "failed setup returns its own code" '[ $code = 2 ]'
+check "failed setup returns its own code and starts no app" '[ $code = 2 ] && [[ $out != *"App started"* ]]'
 
 echo "$pass passed, $fail failed"
 [ $fail = 0 ]
