@@ -2,6 +2,7 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Reflection;
+using System.Text.RegularExpressions;
 
 internal static class Launcher
 {
@@ -28,7 +29,7 @@ internal static class Launcher
                     stream.CopyTo(fs);
             }
 
-            string argLine = string.Join(" ", args);
+            string argLine = string.Join(" ", Array.ConvertAll(args, Quote));
             var psi = new ProcessStartInfo();
             psi.FileName = tempExe;
             psi.Arguments = argLine;
@@ -63,6 +64,13 @@ internal static class Launcher
         {
             return 1;
         }
+    }
+
+    // Quotes an argument so that the setup's command-line parser reads it back whole.
+    private static string Quote(string arg)
+    {
+        if (arg.Length > 0 && arg.IndexOfAny(new[] { ' ', '\t', '"' }) < 0) return arg;
+        return "\"" + Regex.Replace(Regex.Replace(arg, @"(\\*)""", @"$1$1\"""), @"(\\+)$", "$1$1") + "\"";
     }
 
     private static void TryDelete(string path)

@@ -16,7 +16,7 @@ internal static class Installer
             Console.WriteLine("App started in " + Environment.CurrentDirectory);
             return 0;
         }
-        Console.WriteLine("Setup stand-in run with: " + string.Join(" ", args));
+        Console.WriteLine("Setup stand-in run with: " + string.Join("|", args));
         string target = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ProgramFiles), AppRelativePath);
         try
         {

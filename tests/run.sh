@@ -8,9 +8,9 @@ check() { if eval "$2"; then pass=$((pass+1)); else fail=$((fail+1)); echo "FAIL
 run() { out=$(cd "$1" && TMPDIR=$tmp mono "$exe" "${@:2}"); code=$?; }
 dir=$(mktemp -d) tmp=$(mktemp -d) bad=$(mktemp -d)
 
-run "$dir" /S /D=x
+run "$dir" /S "/D=My Apps"
 check "fresh install exits 0" '[ $code = 0 ]'
-check "setup gets the arguments, then the app starts" '[[ $out == *"with: /S /D=x"*"App started in $dir"* ]]'
+check "setup gets the arguments, then the app starts" '[[ $out == *"with: /S|/D=My Apps"*"App started in $dir"* ]]'
 check "app is at the path the launcher checks" '[ -f "$dir/Next Shadow VPN\\Next Shadow VPN.exe" ]'
 check "temp copy is deleted" '[ -z "$(ls -A "$tmp")" ]'
 
