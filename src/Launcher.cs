@@ -34,9 +34,8 @@ internal static class Launcher
             psi.FileName = tempExe;
             psi.Arguments = argLine;
             psi.UseShellExecute = true;
-            ProcessStartInfo startInfo = psi;
 
-            using (Process p = Process.Start(startInfo))
+            using (Process p = Process.Start(psi))
             {
                 // The temp copy is deleted on every path, even when no process started.
                 if (p == null) { TryDelete(tempExe); return 1; }
